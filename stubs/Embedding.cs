@@ -16,12 +16,12 @@ namespace OfficeEmbeddingTools
         /// </summary>
         public void EmbedFile(string packagePath, string folder, string firstName, string lastName, string sourceFile)
         {
+            // The source is opened first, so a missing file leaves the package as it was.
+            using (Stream source = File.OpenRead(sourceFile))
             using (Package package = Package.Open(packagePath, FileMode.Open))
             {
                 Uri partUri = new Uri(folder + "/" + firstName + "." + lastName, UriKind.Relative);
-                PackagePart part = package.CreatePart(partUri, "application/octet-stream");
-                using (Stream source = File.OpenRead(sourceFile))
-                using (Stream target = part.GetStream())
+                using (Stream target = package.CreatePart(partUri, "application/octet-stream").GetStream())
                 {
                     source.CopyTo(target);
                 }
