@@ -116,6 +116,7 @@ namespace GLview3DPluginAddins
                 for (int i = 0; i < embedInfoList.Count; i++)
                 {
                     string debugMessage = string.Format("Embed3DPluginFiles: Iterating, found unembedded 3D Plugin instance number {0}, Toolbar = {1}, FileURL = {2} (source file = {3})", i, embedInfoList[i].oleFormat.Object.Toolbar, embedInfoList[i].oleFormat.Object.FileURL, embedInfoList[i].sourceFilePath);
+                    System.Diagnostics.Debug.WriteLine(debugMessage);
 
                     embedInfoList[i].partFileLastname = Path.GetExtension(embedInfoList[i].sourceFilePath).ToLowerInvariant();
                     if (embedInfoList[i].partFileLastname.Length > 0 && embedInfoList[i].partFileLastname[0] == '.')
