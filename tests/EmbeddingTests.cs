@@ -82,27 +82,36 @@ namespace Tests
             };
         }
 
+        // A new model, one already packed as vtfx0, one with no file, and a model under another ProgID.
+        GLview3DPluginCtrl[] Controls()
+        {
+            return new[] { new GLview3DPluginCtrl { FileURL = model }, new GLview3DPluginCtrl { FileURL = "Embedded[vtfx0]" },
+                new GLview3DPluginCtrl(), new GLview3DPluginCtrl { FileURL = model } };
+        }
+
+        static string ProgId(int index)
+        {
+            return index == 3 ? "Forms.Image.1" : viewerProgId;
+        }
+
+        void AssertPacked(GLview3DPluginCtrl[] controls, string path, string mainPart, string partFolder)
+        {
+            Assert.Equal(new[] { "Embedded[vtfx1]", "Embedded[vtfx0]", "", model }, controls.Select(control => control.FileURL));
+            Assert.Equal(new[] { mainPart, partFolder + "/vtfx0.vtfx", partFolder + "/vtfx1.vtfx" }, PartNames(path));
+            Assert.Equal("model bytes", PartText(path, partFolder + "/vtfx1.vtfx"));
+        }
+
         [Fact]
         public void WordEmbedsNewModelsKeepsNamedPartsAndDropsTheRest()
         {
             string docx = MakePackage("report.docx", "/word/document.xml", "/word/vtfxFiles/vtfx0.vtfx", "/word/vtfxFiles/vtfx7.vtfx");
-            GLview3DPluginCtrl fresh = new GLview3DPluginCtrl { FileURL = model };
-            GLview3DPluginCtrl embedded = new GLview3DPluginCtrl { FileURL = "Embedded[vtfx0]" };
-            GLview3DPluginCtrl empty = new GLview3DPluginCtrl();
-            GLview3DPluginCtrl other = new GLview3DPluginCtrl { FileURL = model };
+            GLview3DPluginCtrl[] controls = Controls();
             Word.Document document = new Word.Document { Path = folder, Name = "report.docx" };
-            document.InlineShapes.AddRange(new[] { WordControl(viewerProgId, fresh), WordControl(viewerProgId, embedded),
-                WordControl(viewerProgId, empty), WordControl("Forms.Image.1", other) });
+            document.InlineShapes.AddRange(controls.Select((control, index) => WordControl(ProgId(index), control)));
 
             VSTOCommonWord.Embed3DPluginFiles(document, new Word.Application());
 
-            Assert.Equal("Embedded[vtfx1]", fresh.FileURL);
-            Assert.Equal("Embedded[vtfx0]", embedded.FileURL);
-            Assert.Equal("", empty.FileURL);
-            Assert.Equal(model, other.FileURL);
-            Assert.Equal(new[] { "/word/document.xml", "/word/vtfxFiles/vtfx0.vtfx", "/word/vtfxFiles/vtfx1.vtfx" }, PartNames(docx));
-            Assert.Equal("model bytes", PartText(docx, "/word/vtfxFiles/vtfx1.vtfx"));
-            Assert.Equal("/word/vtfxFiles/vtfx0.vtfx", PartText(docx, "/word/vtfxFiles/vtfx0.vtfx"));
+            AssertPacked(controls, docx, "/word/document.xml", "/word/vtfxFiles");
         }
 
         [Fact]
@@ -112,8 +121,8 @@ namespace Tests
             DateTime written = new DateTime(2001, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             File.SetLastWriteTimeUtc(docx, written);
             Word.Document document = new Word.Document { Path = folder, Name = "report.docx" };
-            document.InlineShapes.AddRange(new[] { WordControl(viewerProgId, new GLview3DPluginCtrl()),
-                WordControl("Forms.Image.1", new GLview3DPluginCtrl { FileURL = model }) });
+            // Only the viewer with no file and the model under another ProgID.
+            document.InlineShapes.AddRange(Controls().Select((control, index) => WordControl(ProgId(index), control)).Skip(2));
 
             VSTOCommonWord.Embed3DPluginFiles(document, new Word.Application());
 
@@ -124,25 +133,18 @@ namespace Tests
         public void PowerPointEmbedsNewModelsKeepsNamedPartsAndDropsTheRest()
         {
             string pptx = MakePackage("talk.pptx", "/ppt/presentation.xml", "/ppt/vtfxFiles/vtfx0.vtfx", "/ppt/vtfxFiles/vtfx7.vtfx");
-            GLview3DPluginCtrl fresh = new GLview3DPluginCtrl { FileURL = model };
-            GLview3DPluginCtrl embedded = new GLview3DPluginCtrl { FileURL = "Embedded[vtfx0]" };
-            GLview3DPluginCtrl empty = new GLview3DPluginCtrl();
-            GLview3DPluginCtrl other = new GLview3DPluginCtrl { FileURL = model };
+            GLview3DPluginCtrl[] controls = Controls();
             PowerPoint.Presentation presentation = new PowerPoint.Presentation { Path = folder, Name = "talk.pptx" };
+            PowerPoint.Shape[] shapes = controls.Select((control, index) => PowerPointControl(ProgId(index), control)).ToArray();
             PowerPoint.Slide first = new PowerPoint.Slide();
-            first.Shapes.AddRange(new[] { PowerPointControl(viewerProgId, fresh), PowerPointControl(viewerProgId, empty) });
+            first.Shapes.AddRange(shapes.Take(2));
             PowerPoint.Slide second = new PowerPoint.Slide();
-            second.Shapes.AddRange(new[] { PowerPointControl(viewerProgId, embedded), PowerPointControl("Forms.Image.1", other) });
+            second.Shapes.AddRange(shapes.Skip(2));
             presentation.Slides.AddRange(new[] { first, second });
 
             VSTOCommonPowerPoint.Embed3DPluginFiles(presentation, new PowerPoint.Application());
 
-            Assert.Equal("Embedded[vtfx1]", fresh.FileURL);
-            Assert.Equal("Embedded[vtfx0]", embedded.FileURL);
-            Assert.Equal("", empty.FileURL);
-            Assert.Equal(model, other.FileURL);
-            Assert.Equal(new[] { "/ppt/presentation.xml", "/ppt/vtfxFiles/vtfx0.vtfx", "/ppt/vtfxFiles/vtfx1.vtfx" }, PartNames(pptx));
-            Assert.Equal("model bytes", PartText(pptx, "/ppt/vtfxFiles/vtfx1.vtfx"));
+            AssertPacked(controls, pptx, "/ppt/presentation.xml", "/ppt/vtfxFiles");
         }
 
         [Fact]
