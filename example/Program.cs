@@ -16,8 +16,6 @@ namespace Example
     /// </summary>
     class Program
     {
-        const string viewerProgId = "GLview3DPlugin.GLview3DPluginCtrl.1";
-
         static void Main(string[] args)
         {
             string command = args.Length > 0 ? args[0] : "";
@@ -54,7 +52,7 @@ namespace Example
                 document.InlineShapes.Add(new Word.InlineShape
                 {
                     Type = Word.WdInlineShapeType.wdInlineShapeOLEControlObject,
-                    OLEFormat = new Word.OLEFormat { ProgID = viewerProgId, Object = control }
+                    OLEFormat = new Word.OLEFormat { ProgID = VSTOCommon.glView3DPluginProgId, Object = control }
                 });
             }
             try
@@ -79,7 +77,7 @@ namespace Example
                 slide.Shapes.Add(new PowerPoint.Shape
                 {
                     Type = MsoShapeType.msoOLEControlObject,
-                    OLEFormat = new PowerPoint.OLEFormat { ProgID = viewerProgId, Object = control }
+                    OLEFormat = new PowerPoint.OLEFormat { ProgID = VSTOCommon.glView3DPluginProgId, Object = control }
                 });
             }
             try

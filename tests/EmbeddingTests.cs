@@ -13,7 +13,6 @@ namespace Tests
 {
     public class EmbeddingTests : IDisposable
     {
-        const string viewerProgId = "GLview3DPlugin.GLview3DPluginCtrl.1";
         readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         readonly string model;
 
@@ -91,7 +90,7 @@ namespace Tests
 
         static string ProgId(int index)
         {
-            return index == 3 ? "Forms.Image.1" : viewerProgId;
+            return index == 3 ? "Forms.Image.1" : VSTOCommon.glView3DPluginProgId;
         }
 
         void AssertPacked(GLview3DPluginCtrl[] controls, string path, string mainPart, string partFolder)
