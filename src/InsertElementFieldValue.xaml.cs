@@ -90,19 +90,24 @@ namespace GLview3DPluginAddins
                     // XPath positions start at 1: category index 2 and value index 0 give
                     // "/Ixrivex/FieldValueCategory[3]/FieldValue[1]".
                     String path = "/Ixrivex/FieldValueCategory[" + (m_selectedFieldValueCategoryIndex + 1).ToString() + "]/FieldValue[" + (m_selectedFieldValueIndex + 1).ToString() + "]";
-                    foreach (XmlAttribute attr in doc.SelectSingleNode(path).Attributes)
+                    XmlNode node = doc?.SelectSingleNode(path);
+                    if (node != null)
                     {
-                        if (attr.Name == "Name")
+                        foreach (XmlAttribute attr in node.Attributes)
                         {
-                            String name = attr.Value;
-                            // Only the first '#' is replaced by the number: Name "A#B" with number
-                            // 3 gives "$A3B"; a name without '#' is just prefixed with "$".
-                            int pos = name.IndexOf('#');
-                            return (pos == -1) ? "$" + name : "$" + name.Substring(0, pos) + fieldValueNumber + name.Substring(pos + 1);
+                            if (attr.Name == "Name")
+                            {
+                                String name = attr.Value;
+                                // Only the first '#' is replaced by the number: Name "A#B" with number
+                                // 3 gives "$A3B"; a name without '#' is just prefixed with "$".
+                                int pos = name.IndexOf('#');
+                                return (pos == -1) ? "$" + name : "$" + name.Substring(0, pos) + fieldValueNumber + name.Substring(pos + 1);
+                            }
                         }
                     }
                 }
-                // Empty when the resource is not found or the node has no Name attribute.
+                // Empty when the resource is not found, its document is not loaded, no node is at the
+                // indexes (a combo box reports -1) or the node has no Name attribute.
                 return "";
             }
         }
@@ -125,13 +130,17 @@ namespace GLview3DPluginAddins
                 if (provider != null)
                 {
                     String path = "/Ixrivex/FieldValueCategory[" + (m_selectedFieldValueCategoryIndex + 1).ToString() + "]";
-                    foreach (XmlAttribute attr in provider.Document.SelectSingleNode(path).Attributes)
+                    XmlNode node = provider.Document?.SelectSingleNode(path);
+                    if (node != null)
                     {
-                        // The number box shows only for categories whose Number attribute is
-                        // exactly "true".
-                        if (attr.Name == "Number" && attr.Value == "true")
+                        foreach (XmlAttribute attr in node.Attributes)
                         {
-                            return "Visible";
+                            // The number box shows only for categories whose Number attribute is
+                            // exactly "true".
+                            if (attr.Name == "Number" && attr.Value == "true")
+                            {
+                                return "Visible";
+                            }
                         }
                     }
                 }
@@ -151,7 +160,7 @@ namespace GLview3DPluginAddins
                     // Name attributes of every FieldValue in the selected category, feeding the
                     // second combo box.
                     String path = "/Ixrivex/FieldValueCategory[" + (m_selectedFieldValueCategoryIndex + 1).ToString() + "]/FieldValue/@Name";
-                    return doc.SelectNodes(path);
+                    return doc?.SelectNodes(path);
                 }
                 return null;
             }

@@ -53,18 +53,19 @@ namespace GLview3DPluginAddins
         }
 
         /// <summary>
-        /// Each setter selects its own size and ignores the value written by the binding.
+        /// Each setter selects its own size when the binding writes true; the false written when the
+        /// other button of the group is checked is ignored.
         /// </summary>
         public bool isTitleSize
         {
             get => (m_titleTagSize == titleTagSizeEnum.titleSize);
-            set { titleTagSize = titleTagSizeEnum.titleSize; }
+            set { if (value) titleTagSize = titleTagSizeEnum.titleSize; }
         }
 
         public bool isSubtitleSize
         {
             get => (m_titleTagSize == titleTagSizeEnum.subtitleSize);
-            set { titleTagSize = titleTagSizeEnum.subtitleSize; }
+            set { if (value) titleTagSize = titleTagSizeEnum.subtitleSize; }
         }
     }
 }
