@@ -34,7 +34,7 @@ namespace GLview3DPluginAddins
             bool isRightProgIdClass = (shape.Type == Microsoft.Office.Core.MsoShapeType.msoOLEControlObject
                 || shape.Type == Microsoft.Office.Core.MsoShapeType.msoEmbeddedOLEObject   
                 )
-                && shape.OLEFormat.ProgID == "GLview3DPlugin.GLview3DPluginCtrl.1";
+                && shape.OLEFormat.ProgID == VSTOCommon.glView3DPluginProgId;
 
             try
             {

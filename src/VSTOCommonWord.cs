@@ -11,11 +11,11 @@ namespace GLview3DPluginAddins
   {
     public static bool IsGLview3DPluginInline(InlineShape inlineShape)
     {
-      // Only OLE controls and embedded OLE objects whose ProgID is exactly this string count as
+      // Only OLE controls and embedded OLE objects whose ProgID is exactly the viewer's count as
       // viewer instances.
       bool isInlineWord = (inlineShape.Type == Microsoft.Office.Interop.Word.WdInlineShapeType.wdInlineShapeOLEControlObject
         || inlineShape.Type == Microsoft.Office.Interop.Word.WdInlineShapeType.wdInlineShapeEmbeddedOLEObject) &&
-             inlineShape.OLEFormat.ProgID == "GLview3DPlugin.GLview3DPluginCtrl.1";
+             inlineShape.OLEFormat.ProgID == VSTOCommon.glView3DPluginProgId;
 
       // Reading FileURL through late binding throws when the object does not expose it, so such a
       // shape is treated as not a viewer.
