@@ -26,9 +26,9 @@ namespace GLview3DPluginAddins
         protected void SetProperty<T>(ref T newValue, ref T currentValue, bool notify, string propertyName,
             params string[] additionalProperties)
         {
-            bool flag = notify && (newValue != null && !newValue.Equals((T)currentValue) || newValue == null && (T)currentValue != null);
+            bool changed = notify && (newValue != null && !newValue.Equals(currentValue) || newValue == null && currentValue != null);
             currentValue = newValue;
-            if (flag)
+            if (changed)
             {
                 OnPropertyChanged(propertyName);
                 if (additionalProperties != null)
